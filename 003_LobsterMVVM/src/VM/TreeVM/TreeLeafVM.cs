@@ -1,0 +1,16 @@
+namespace Lobster.MVVM.VM.TreeVM
+    {
+    //
+    // Liœæ w drzewie modu³ów. Nie mo¿e posiadaæ dzieci.
+    //
+    class TreeLeafVM : TreeNodeVM, ITreeLeafVM
+        {
+        /// <summary>
+        /// A leaf never sets SubItems, so it stays null and the tree walks skip it.
+        /// </summary>
+        public TreeLeafVM(Manager manager, object item, string displayNameProperty)
+            : base(manager, item, displayNameProperty)
+            {
+            }
+        }
+    }

@@ -4,6 +4,14 @@ using System.ComponentModel;
 
 namespace Lobster.FolderBrowser
 {
+    public enum PathModelDetailType
+    {
+	Unknown,
+	Default,
+	MemSize,
+	Bookmark
+    }
+
     public class PathModelDetailInfo
     {
 	public PathModelDetailInfo()
@@ -95,6 +103,28 @@ namespace Lobster.FolderBrowser
 	    }
 
 	    return infos;
+	}
+    }
+
+    /// <summary>
+    /// Marks a property that the detail reader never turns into a column.
+    /// </summary>
+    internal class PropertyHiddenAttribute : Attribute
+    {
+	public PropertyHiddenAttribute()
+	    : base()
+	{
+	}
+    }
+
+    /// <summary>
+    /// Keeps a property's column available but switched off at first.
+    /// </summary>
+    internal class PropertyHiddenByDefaultAttribute : Attribute
+    {
+	public PropertyHiddenByDefaultAttribute()
+	    : base()
+	{
 	}
     }
 }

@@ -1,8 +1,6 @@
 using System;
 using System.Windows.Input;
 
-using Lobster.Components.Utils;
-
 namespace Lobster.MVVM
     {
     //

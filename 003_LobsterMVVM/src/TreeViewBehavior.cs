@@ -3,8 +3,6 @@ using System.Windows.Controls;
 
 using Lobster.Components;
 using Lobster.Components.Collections;
-using Lobster.Components.Commands;
-using Lobster.Components.Utils;
 
 namespace Lobster.MVVM
     {
@@ -48,11 +46,11 @@ namespace Lobster.MVVM
             }
 
         /// <summary>
-        /// The handler body is empty, so changes in the tree selection are not written back to the
-        /// property.
+        /// Writes the tree's new selection into the property, and so back to a two-way binding.
         /// </summary>
         private static void OnTreeViewSelectedItemChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
             {
+            SetSelectedItem((DependencyObject) sender, e.NewValue);
             }
         }
 

@@ -89,7 +89,7 @@ namespace Lobster.PowerShell
     /// <summary>
     /// The type of ShellScript to run
     /// </summary>
-    public override ShellScriptType Type => ShellScriptType.Async;
+    public override ShellScriptType Type => ShellScriptType.Asynchronous;
 
     /// <summary>
     /// Clones the current object

@@ -69,7 +69,7 @@ namespace Lobster.PowerShell
     /// <summary>
     /// The type of ShellScript to run
     /// </summary>
-    public override ShellScriptType Type => ShellScriptType.Sync;
+    public override ShellScriptType Type => ShellScriptType.Synchronous;
 
     /// <summary>
     /// Clones the current object

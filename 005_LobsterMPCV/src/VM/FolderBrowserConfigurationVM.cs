@@ -78,8 +78,8 @@ namespace Lobster.MPCV.VM
 				chvm.DisplayName = info.Title;
 				chvm.SourceProperty = "Model." + info.PropertyName;
 				chvm.ItemType =
-					 info.Type == PathModelDetailType.Integer ? ColumnHeaderVM.Type.Integer :
-					(info.Type == PathModelDetailType.Date ? ColumnHeaderVM.Type.Date : ColumnHeaderVM.Type.String);
+					 info.Type == PathModelDetailType.MemSize ? ColumnHeaderVM.Type.MemSize :
+					(info.Type == PathModelDetailType.Bookmark ? ColumnHeaderVM.Type.SignsGroup : ColumnHeaderVM.Type.Standard);
 
 				if(i == 0)
 				{

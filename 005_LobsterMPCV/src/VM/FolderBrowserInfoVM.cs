@@ -263,7 +263,7 @@ namespace Lobster.MPCV.VM
 
 			script = script.Replace("{home}", Util.Util.GetAppDataPath());
 
-			var updateScript = ShellScriptFactory.Create(ShellScriptType.JScript);
+			var updateScript = Util.ShellScriptFactory.Create(ShellScriptType.Synchronous);
 			if(updateScript == null)
 			{
 				return;

@@ -44,7 +44,7 @@ namespace Lobster.MPCV.VM {
             this.Delete = new Lobster.MVVM.DelegateCommand(
                 o => {
                     if (null != SelectedItem) {
-                         if (Lobster.MVVM.MessageBoxYesNoResult.Yes == 
+                         if (Lobster.MVVM.MessageBoxYesNoResult.Positive == 
                             MVVMServices.MessageBoxService.ShowYesNoQuestion("Please Confirm", "Do you really want to delete the currently selected Tab?")) {
 
                             // Deletion only removes it from the hidden list; a tab must be hidden

@@ -61,4 +61,18 @@ namespace Lobster.MVVM.VM.TreeVM
     /// </summary>
     ITreeDynamicNode CreateDynamicNode(object item, string displayNameProperty, ICollection subItems, TCreateItemBox createItemBox);
   }
+
+  /// <summary>
+  /// A node without children.
+  /// </summary>
+  public interface ITreeLeafVM : ITreeNodeVM
+  {
+  }
+
+  /// <summary>
+  /// A node whose children are added to it one by one.
+  /// </summary>
+  public interface ITreeStaticNode : ITreeNodeVM, ITreeNodeFactory
+  {
+  }
 }

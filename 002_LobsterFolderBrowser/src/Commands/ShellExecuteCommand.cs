@@ -32,6 +32,7 @@ namespace Lobster.FolderBrowser.Commands
 			WorkingDirectory = workingDir,
 			FileName = command,
 			Arguments = parm,
+			UseShellExecute = true,
 		    }
 		}.Start();
 	    }

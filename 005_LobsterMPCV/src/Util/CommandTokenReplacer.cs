@@ -50,10 +50,11 @@ namespace Lobster.MPCV.Util {
 
             foreach (Lobster.Components.Collections.Joiner.ItemBox<Lobster.MPCV.VM.FolderBrowserVM> box in Owner.FolderBrowserInfo) {
                 if (null != box.Item.Selection) {
-                    // Keys are row then column, e.g. browser at Y=1, X=0 gives "1:0:file" and
-                    // "1:0", both holding the same selected path.
-                    AddVar(box.Y + ":" + box.X + ":file", box.Item.Selection.Model.NameID, box.Item.Selection.Pathname);
+                    // Keys are row then column, e.g. browser at Y=1, X=0 gives "1:0:sel" and
+                    // "1:0", both holding the same selected path, and "1:0:path", its folder.
+                    AddVar(box.Y + ":" + box.X + ":sel", box.Item.Selection.Model.NameID, box.Item.Selection.Pathname);
                     AddVar(box.Y + ":" + box.X, box.Item.Selection.Model.NameID, box.Item.Selection.Pathname);
+                    AddVar(box.Y + ":" + box.X + ":path", box.Item.Selection.Model.NameID, box.Item.CurrentPath);
                 }
             }
         }

@@ -135,6 +135,7 @@ namespace Lobster.MPCV.VM
                         command = command.Substring(0, argIdx);
                     }
                     psi.FileName = command;
+                    psi.UseShellExecute = true;
                     psi.Arguments = cmdArgs;
                     System.Diagnostics.Process.Start(psi);
                 }
@@ -195,6 +196,7 @@ namespace Lobster.MPCV.VM
                 item.InitNew();
             }
 
+            PathModel.GlobalConfiguration = MainWindowVM.Get().FolderBrowserGlobalConfiguration;
             PathModel.Enabled = true;
         }
 
@@ -568,6 +570,7 @@ namespace Lobster.MPCV.VM
                 cvs.SortDescriptions.Add(new SortDescription("DisplayName", ListSortDirection.Ascending));
                 contextMenuViewSource = cvs;
                 ContextMenu = cvs.View;
+                OnPropertyChanged("ContextMenu");
             }
 
             contextMenu.Clear();

@@ -71,7 +71,7 @@ namespace Lobster.MPCV.VM
 					helpFile = Path.Combine(helpFile, @"help\mpcv.chm");
 					try
 					{
-						Process.Start(helpFile);
+						Process.Start(new ProcessStartInfo(helpFile) { UseShellExecute = true });
 					}
 					catch (Exception)
 					{
@@ -90,7 +90,7 @@ namespace Lobster.MPCV.VM
 					try
 					{
 						appData = Lobster.MPCV.Util.Util.GetAppDataPath();
-						Process.Start(appData);
+						Process.Start(new ProcessStartInfo(appData) { UseShellExecute = true });
 					}
 					catch (Exception)
 					{
@@ -101,6 +101,7 @@ namespace Lobster.MPCV.VM
 				});
 
 			FolderBrowserGlobalConfiguration = new Lobster.FolderBrowser.GlobalConfiguration();
+			FolderBrowserGlobalConfiguration.Bookmarks.Categories = new ObservableCollection<Lobster.FolderBrowser.Bookmarks.BookmarkCategory>();
 			ContextMenuCommands = new ObservableCollection<UICommandVM>();
 		}
 
@@ -129,6 +130,7 @@ namespace Lobster.MPCV.VM
 			// Hidden tabs may be absent from the saved state; they must exist before a tab asks to
 			// close.
 			if (HiddenTabs == null) HiddenTabs = new ObservableCollection<FolderBrowserGridVM>();
+			foreach (var tab in HiddenTabs) tab.OnLoaded();
 		}
 
 		protected override void Closed()

@@ -16,7 +16,12 @@ namespace Lobster.MVVM
         {
             this.Window = w;
             this.ViewModel = vm;
+            // WPF refuses Close on a window that is closing or closed, as it is when its own
+            // Closed event asks its view model to close it.
+            w.Closing += (o, e) => closing = !e.Cancel;
         }
+
+        bool closing;
 
         public void Show()
         {
@@ -30,7 +35,8 @@ namespace Lobster.MVVM
 
         public void Close()
         {
-            Window.Close();
+            if (!closing)
+                Window.Close();
         }
     }
 }

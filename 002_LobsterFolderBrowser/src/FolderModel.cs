@@ -165,6 +165,9 @@ namespace Lobster.FolderBrowser
 			// item objects and their bookmarks survive a rescan.
 			lock (itemsLocker)
 			{
+			    if (items == null)
+				return; // Disabled since the listing was posted
+
 			    // Figure out what can be added to or removed 
 			    // from the item collection
 
@@ -209,6 +212,9 @@ namespace Lobster.FolderBrowser
 	    {
 		lock (itemsLocker)
 		{
+		    if (items == null)
+			return; // Disabled
+
 		    foreach (var m in items)
 		    {
 			if (m.ItemName == e.Name)
@@ -227,6 +233,9 @@ namespace Lobster.FolderBrowser
 	{
 	    syncContext.Post(new SendOrPostCallback((object state) =>
 	    {
+		if (items == null)
+		    return; // Disabled
+
 		foreach (var entry in items)
 		{
 		    var folder = entry as FolderItemModelBase;

@@ -46,6 +46,30 @@ namespace Lobster.Tests
         }
 
         [Fact]
+        public void ClearingASourceListOrTheJoinerLeavesNoStaleItems()
+        {
+            var joiner = new ObservableCollectionJoiner<string>();
+            var row0 = new ObservableCollection<string> { "a", "b" };
+            var row1 = new ObservableCollection<string> { "c" };
+            joiner.Collections.Add(row0);
+            joiner.Collections.Add(row1);
+
+            row0.Clear();
+            Assert.Equal("c@1:0", Layout(joiner));
+            row0.Add("a");
+            Assert.Equal("a@0:0 c@1:0", Layout(joiner));
+
+            joiner.Collections.Clear();
+            Assert.Equal("", Layout(joiner));
+
+            // Lists dropped by the Clear no longer reach the joined list.
+            var fresh = new ObservableCollection<string> { "x" };
+            joiner.Collections.Add(fresh);
+            row0.Add("stale");
+            Assert.Equal("x@0:0", Layout(joiner));
+        }
+
+        [Fact]
         public void ReadOnlyJoinerBoxesItemsThroughCreateItemBox()
         {
             var joiner = new ReadOnlyObservableCollectionJoiner<string, ItemBox<string>>();

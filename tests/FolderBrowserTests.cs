@@ -32,6 +32,34 @@ namespace Lobster.Tests
         }
 
         [Fact]
+        public void FolderModelListsItsFolderAgainWhenEnabledAfterBeingDisabled()
+        {
+            var dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "lobster-model-" + Guid.NewGuid())).FullName;
+            try
+            {
+                File.WriteAllText(Path.Combine(dir, "a.txt"), "a");
+                Directory.CreateDirectory(Path.Combine(dir, "sub"));
+                // The model the folder creator makes for a folder path.
+                var type = typeof(FolderModelConfiguration).Assembly.GetType("Lobster.FolderBrowser.FolderModel");
+                var model = (IPathModel)Activator.CreateInstance(type, dir, new FolderModelConfiguration());
+                var listed = new SemaphoreSlim(0);
+                model.ItemsChanged += () => listed.Release();
+
+                model.Enabled = true;
+                Assert.True(listed.Wait(TimeSpan.FromSeconds(20)));
+                model.Enabled = false;
+                model.Enabled = true;
+                Assert.True(listed.Wait(TimeSpan.FromSeconds(20)));
+
+                Assert.Equal(new[] { "a.txt", "sub" }, model.Items.Select(i => i.ItemName).OrderBy(n => n));
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
+
+        [Fact]
         public void ExtractParameterSegmentTakesQuotedSegmentsWholeAndBareOnesUpToTheSpace()
         {
             var parameters = "\"My Docs\" C:\\x rest";

@@ -30,13 +30,14 @@ namespace Lobster.Components
         {
             add
             {
-                PropertyChangedEventHandler original = this.m;
-                PropertyChangedEventHandler wanted, obtained;
+                PropertyChangedEventHandler original, wanted, obtained = this.m;
 
                 // Retries until no other thread changed the delegate between the read and the
-                // swap, so concurrent subscribes are not lost.
+                // swap, each time from the delegate that thread left, so concurrent subscribes are
+                // not lost.
                 do
                 {
+                    original = obtained;
                     wanted = (PropertyChangedEventHandler)
                     Delegate.Combine(original, value);
                     obtained = Interlocked.CompareExchange(ref this.m, wanted, original);
@@ -44,12 +45,12 @@ namespace Lobster.Components
             }
             remove
             {
-                PropertyChangedEventHandler original = this.m;
-                PropertyChangedEventHandler wanted, obtained;
+                PropertyChangedEventHandler original, wanted, obtained = this.m;
 
                 // Same compare-and-swap retry as add, for unsubscribing.
                 do
                 {
+                    original = obtained;
                     wanted = (PropertyChangedEventHandler)
                     Delegate.Remove(original, value);
                     obtained = Interlocked.CompareExchange(ref this.m, wanted, original);

@@ -23,7 +23,7 @@ namespace Lobster.FolderBrowser
             public const uint SHGFI_LARGEICON = 0x000000000;
             public const uint SHGFI_SMALLICON = 0x000000001;
 
-            [DllImport("shell32.dll")]
+            [DllImport("shell32.dll", CharSet = CharSet.Auto)]
             public static extern IntPtr SHGetFileInfo(
                 string pszPath,
                 uint dwFileAttributes,

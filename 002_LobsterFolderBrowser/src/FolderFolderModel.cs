@@ -22,6 +22,10 @@ namespace Lobster.FolderBrowser
 	
 	public override void UpdateDetails()
 	{
+	    // A folder removed or renamed since it was listed keeps its earlier details, as a file does.
+	    if (!Directory.Exists(pathname))
+		return;
+
 	    // long.MinValue marks the size as not yet known until the background calculation below
 	    // finishes.
 	    FileSize = long.MinValue;

@@ -58,8 +58,8 @@ namespace Lobster.FolderBrowser
     internal partial class FolderModel
     {
 	/// <summary>
-	/// Clears both collections, so Items returns null while disabled; enabling again does not
-	/// recreate them.
+	/// Clears both collections, so Items returns null while disabled; enabling again makes new
+	/// ones.
 	/// </summary>
 	protected override bool TryDisable()
 	{
@@ -74,6 +74,11 @@ namespace Lobster.FolderBrowser
 
 	protected override bool TryEnable()
 	{
+	    if (items == null)
+	    {
+		items = new ObservableCollection<IPathItemModel>();
+		items_ro = new ReadOnlyObservableCollection<IPathItemModel>(items);
+	    }
 	    directoryWatcher.EnableRaisingEvents = true;
 	    // The first listing is built in the background; a null event argument forces a full
 	    // rescan.
@@ -106,6 +111,8 @@ namespace Lobster.FolderBrowser
 		do
 		{
 		    isRecollecting = false;
+		    // A rescan starts from an empty list, so entries of the pass before are not doubled.
+		    items.Clear();
 
 		    // Pass 0 lists folders and pass 1 lists files, each one gated by its own configuration
 		    // switch.
@@ -233,15 +240,18 @@ namespace Lobster.FolderBrowser
 	{
 	    syncContext.Post(new SendOrPostCallback((object state) =>
 	    {
-		if (items == null)
-		    return; // Disabled
-
-		foreach (var entry in items)
+		lock (itemsLocker)
 		{
-		    var folder = entry as FolderItemModelBase;
-		    if (folder.ItemName == e.OldName)
+		    if (items == null)
+			return; // Disabled
+
+		    foreach (var entry in items)
 		    {
-			folder.SetItemName(e.Name);
+			var folder = entry as FolderItemModelBase;
+			if (folder.ItemName == e.OldName)
+			{
+			    folder.SetItemName(e.Name);
+			}
 		    }
 		}
 	    }), null);

@@ -23,7 +23,7 @@ namespace Lobster.FolderBrowser
         String  currentPath;
         bool    enabled;
 
-        ReadOnlyObservableCollection<IPathItemModel>    items;
+        ReadOnlyObservableCollection<IPathItemModel>    items = emptyItems_ro;
 
         GlobalConfiguration globalConfiguration;
 
@@ -109,11 +109,14 @@ namespace Lobster.FolderBrowser
         }
 
         /// <summary>
-        /// Case-insensitive prefix test; with a base of "C:\Data", "c:\database" passes as well.
+        /// Case-insensitive prefix test that ends at a separator; with a base of "C:\Data",
+        /// "c:\data\x" passes and "c:\database" does not.
         /// </summary>
         public Boolean ExtendsBasePath(String value)
         {
-            return value.StartsWith(BasePath, StringComparison.InvariantCultureIgnoreCase);
+            return value.StartsWith(BasePath, StringComparison.InvariantCultureIgnoreCase)
+                && (value.Length == BasePath.Length || BasePath.Length == 0 || System.IO.Path.EndsInDirectorySeparator(BasePath)
+                    || System.IO.Path.EndsInDirectorySeparator(value.Substring(0, BasePath.Length + 1)));
         }
 
         public string BasePath

@@ -27,9 +27,9 @@ namespace Lobster.MVVM
             if (g == null)
                 return;
 
-            // Cancelling first and then committing leaves the grid out of edit mode, whatever
-            // state the current cell or row was in.
-            g.CancelEdit();
+            // The first commit ends a cell edit and the second the row edit, so the grid leaves edit
+            // mode with the user's changes kept, whatever state the current cell or row was in.
+            g.CommitEdit();
             g.CommitEdit();
         }
     }

@@ -68,8 +68,7 @@ namespace Lobster.MVVM
 
             e.Handled = true;
 
-            // Effects only changes cursor feedback; Drop still runs the command without calling
-            // CanExecute again.
+            // Effects only changes cursor feedback; Drop calls CanExecute again.
             if (command.CanExecute(e.Data.GetData("FileDrop")))
                 e.Effects = DragDropEffects.Link;
             else
@@ -94,8 +93,9 @@ namespace Lobster.MVVM
 
             e.Handled = true;
             // The payload is the file-path array from the "FileDrop" format, the same object
-            // passed to CanExecute.
-            command.Execute(e.Data.GetData("FileDrop"));
+            // passed to CanExecute, which is checked again here.
+            if (command.CanExecute(e.Data.GetData("FileDrop")))
+                command.Execute(e.Data.GetData("FileDrop"));
         }
     }
 }

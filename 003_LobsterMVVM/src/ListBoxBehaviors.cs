@@ -5,6 +5,7 @@ namespace Lobster.MVVM
     using System.Windows.Input;
     using System;
     using System.Collections.Generic;
+    using System.Runtime.CompilerServices;
     using System.Windows.Media;
 
     public class ListBoxBehaviors
@@ -13,8 +14,8 @@ namespace Lobster.MVVM
         {
             public Point DragStart;
         }
-        // create a dictionary to store the behavior data 
-        static Dictionary<ListBox, ListBoxBehaviorData> ListBoxExData = new Dictionary<ListBox, ListBoxBehaviorData>();
+        // create a table to store the behavior data; it holds its list boxes weakly
+        static ConditionalWeakTable<ListBox, ListBoxBehaviorData> ListBoxExData = new ConditionalWeakTable<ListBox, ListBoxBehaviorData>();
 
         //
         // register a dependency property DoubleClick to the fe ListBox control
@@ -39,13 +40,13 @@ namespace Lobster.MVVM
             ListBox control = target as ListBox;
             if (control != null)
             {
-                // Setting the command again to another non-null value adds the handler a second
-                // time, so each double-click would run it once per subscription.
-                if (e.NewValue != null)
+                // Only the first command hooks the event; a later one is read at the double-click,
+                // so each double-click runs it once.
+                if (e.OldValue == null)
                 {
                     control.MouseDoubleClick += new MouseButtonEventHandler(OnDoubleClicked);
                 }
-                else // Remove Command
+                else if (e.NewValue == null) // Remove Command
                 {
                     // Removing a fresh delegate works because delegate equality compares target
                     // and method; the static handler matches the one added.
@@ -91,9 +92,8 @@ namespace Lobster.MVVM
             ListBox control = target as ListBox;
             if (control != null)
             {
-                // A bool is never null, so this branch always subscribes, even when the value
-                // becomes false; the flag is rechecked on each selection.
-                if (e.NewValue != null)
+                // True subscribes and false unsubscribes; the flag is rechecked on each selection.
+                if ((bool)e.NewValue)
                 {
                     control.SelectionChanged += OnSelectionChanged;
                 }
@@ -140,17 +140,20 @@ namespace Lobster.MVVM
             ListBox ctrl = target as ListBox;
             if (ctrl != null)
             {
-                if (e.NewValue != null)
+                // Only the first command hooks the events; a later one is read at the drop.
+                if (e.OldValue == null)
                 {
                     ctrl.AllowDrop = true;
                     ctrl.Drop += new DragEventHandler(listBox_Drop);
                     ctrl.DragEnter += new DragEventHandler(listBox_DragEnter);
+                    ctrl.DragOver += new DragEventHandler(listBox_DragEnter);
                 }
-                else // Remove Command
+                else if (e.NewValue == null) // Remove Command
                 {
                     ctrl.AllowDrop = false;
                     ctrl.Drop -= new DragEventHandler(listBox_Drop);
                     ctrl.DragEnter -= new DragEventHandler(listBox_DragEnter);
+                    ctrl.DragOver -= new DragEventHandler(listBox_DragEnter);
                 }
             }
         }
@@ -200,9 +203,9 @@ namespace Lobster.MVVM
                 return;
 
             e.Handled = true;
-            // Execute is called without rechecking CanExecute; the DragEnter check is the only
-            // gate.
-            vm.Execute(e.Data.GetData("FileDrop"));
+            // CanExecute is checked again, as DragEnter and DragOver only set the cursor feedback.
+            if (vm.CanExecute(e.Data.GetData("FileDrop")))
+                vm.Execute(e.Data.GetData("FileDrop"));
         }
 
         //
@@ -230,12 +233,13 @@ namespace Lobster.MVVM
 
             // Preview events are used so the press position is recorded before the ListBox's own
             // selection handling consumes the mouse events.
-            if (e.NewValue != null)
+            // Only the first command hooks the events; a later one is read at the move.
+            if (e.OldValue == null)
             {
                 ctrl.PreviewMouseLeftButtonDown += new MouseButtonEventHandler(listBox_MouseLeftButtonDown);
                 ctrl.PreviewMouseMove += new MouseEventHandler(listBox_MouseMove);
             }
-            else // Remove Command
+            else if (e.NewValue == null) // Remove Command
             {
                 ctrl.PreviewMouseLeftButtonDown -= new MouseButtonEventHandler(listBox_MouseLeftButtonDown);
                 ctrl.PreviewMouseMove -= new MouseEventHandler(listBox_MouseMove);
@@ -293,6 +297,12 @@ namespace Lobster.MVVM
 
                     command.Execute(lbi);
                 }
+            }
+            else
+            {
+                // A move with the button up ends the press, so a later press outside the list
+                // cannot be measured from this start point.
+                ListBoxExData.Remove(ctrl);
             }
         }
 

@@ -106,6 +106,8 @@ namespace Lobster.MVVM
     protected override void OnAttached()
     {
       base.OnAttached();
+      // A ColumnsSource set before the behavior was attached gets its columns now.
+      UpdateColumns(ColumnsSource);
     }
 
     /// <summary>
@@ -171,8 +173,8 @@ namespace Lobster.MVVM
 
       GridViewColumnCollection columns = gridView.Columns;
       // With no source the method returns before touching the ListView, so the previous columns
-      // stay.
-      if (inCols == null)
+      // stay; before the behavior is attached there is no ListView, and OnAttached builds them.
+      if (inCols == null || AssociatedObject == null)
         return;
 
       // add each enabled column to column list
@@ -344,6 +346,9 @@ namespace Lobster.MVVM
     /// </summary>
     protected override void OnDetaching() 
     {
+      // Unhooks the source and its headers as a change to null would, so they no longer keep
+      // this behavior and its ListView alive or rebuild it.
+      ColumnsSourceCallback(new DependencyPropertyChangedEventArgs(ColumnsSourceProperty, ColumnsSource, null));
       base.OnDetaching();
     }
     #endregion

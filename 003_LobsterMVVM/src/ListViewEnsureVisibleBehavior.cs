@@ -18,9 +18,16 @@ namespace Lobster.MVVM
             var listView = AssociatedObject as ListView;
             if (listView == null)
                 return;
-            // There is no OnDetaching, so the handler stays subscribed after the behaviour is
-            // detached.
+            // OnDetaching unsubscribes it again.
             listView.SelectionChanged += OnSelectionChanged;
+            }
+
+        protected override void OnDetaching()
+            {
+            var listView = AssociatedObject as ListView;
+            if (listView != null)
+                listView.SelectionChanged -= OnSelectionChanged;
+            base.OnDetaching();
             }
 
         static void OnSelectionChanged(object o, SelectionChangedEventArgs e)

@@ -239,7 +239,7 @@ namespace Lobster.MVVM
             MVVMDataGrid st = target as MVVMDataGrid;
             if (st != null)
             {
-                if (e.NewValue != null)
+                if ((bool)e.NewValue)
                 {
                     st.SelectionChanged += new SelectionChangedEventHandler(OnSelectionChanged);
                 }

@@ -26,6 +26,11 @@ namespace Lobster.MVVM
         private bool htmlColorCodeIsValid;
 
         /// <summary>
+        /// Set while ColorChanged fills the boxes, so their changes are not written back to Color.
+        /// </summary>
+        private bool updatingBoxes;
+
+        /// <summary>
         /// Defaults to opaque black and binds two-way by default, so edits in the three component
         /// boxes flow back to the bound source without Mode=TwoWay.
         /// </summary>
@@ -50,6 +55,8 @@ namespace Lobster.MVVM
 
         private void Component_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
+            if (updatingBoxes)
+                return;
             // Alpha is always forced to 255; the picker only edits RGB, so any transparency on the
             // incoming colour is dropped once a box changes.
             Color = new Color() 
@@ -77,9 +84,11 @@ namespace Lobster.MVVM
             var color = ctrl.Color;
 
             // update values
+            ctrl.updatingBoxes = true;
             ctrl.BoxRed.ByteValue = color.R;
             ctrl.BoxGreen.ByteValue = color.G;
             ctrl.BoxBlue.ByteValue = color.B;
+            ctrl.updatingBoxes = false;
 
             // make sure HtmlColorCode property changed event is fired
             // used when the Color property is set by "normal" binding

@@ -22,7 +22,7 @@ namespace Lobster.MVVM
         }
 
         /// <summary>
-        /// Hooks PreviewKeyDown on TextBoxes each time the property changes; other elements are
+        /// Hooks PreviewKeyDown on TextBoxes while the property is true, once; other elements are
         /// ignored.
         /// </summary>
         private static void UpdateSourceOnEnterChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
@@ -30,7 +30,9 @@ namespace Lobster.MVVM
             TextBox tb = sender as TextBox;
             if (tb != null)
             {
-                tb.PreviewKeyDown += new KeyEventHandler(OnKeyPressed);
+                tb.PreviewKeyDown -= new KeyEventHandler(OnKeyPressed);
+                if ((bool)e.NewValue)
+                    tb.PreviewKeyDown += new KeyEventHandler(OnKeyPressed);
             }
         }
 
@@ -44,7 +46,9 @@ namespace Lobster.MVVM
             if (e.Key == Key.Return)
             {
                 BindingExpression be = tb.GetBindingExpression(TextBox.TextProperty);
-                be.UpdateSource();
+                // A Text that is not data-bound has nothing to update.
+                if (be != null)
+                    be.UpdateSource();
                 e.Handled = true;
             }
         }

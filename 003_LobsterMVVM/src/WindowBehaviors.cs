@@ -35,14 +35,14 @@ namespace Lobster.MVVM
             Window win = target as Window;
             if (win != null)
                 {
-                // A non-null command hooks Closing and Closed, and null unhooks them. Replacing
-                // one command with another adds the handlers twice.
-                if (e.NewValue != null)
+                // The first command hooks Closing and Closed, and null unhooks them. Replacing
+                // one command with another keeps the handlers, which read the command at the event.
+                if (e.OldValue == null)
                     {
                     win.Closed += WindowClosed;
                     win.Closing += WindowClosing;
                     }
-                else
+                else if (e.NewValue == null)
                     {
                     win.Closed -= WindowClosed;
                     win.Closing -= WindowClosing;

@@ -50,8 +50,7 @@ namespace Lobster.MVVM
         Dictionary<string, Type> dialogTypes = new Dictionary<string, Type>();
 
         /// <summary>
-        /// Every created window stays in this list, and nothing shown here removes it when the
-        /// window closes.
+        /// Every created window stays in this list until it closes.
         /// </summary>
         List<WindowHandle> windows = new List<WindowHandle>();
 
@@ -83,6 +82,7 @@ namespace Lobster.MVVM
 
             WindowHandle hwnd = new WindowHandle(wnd, viewModel);
             windows.Add(hwnd);
+            wnd.Closed += (o, e) => windows.Remove(hwnd);
 
             return hwnd;
             }
@@ -108,9 +108,8 @@ namespace Lobster.MVVM
         //
         public void CloseAllWindows()
             {
-            // Close is called on every handle ever created, including windows that are already
-            // closed.
-            foreach (var window in windows)
+            // Closed windows have left the list; a copy is walked, as each close removes its handle.
+            foreach (var window in windows.ToList())
                 {
                 window.Close();
                 }

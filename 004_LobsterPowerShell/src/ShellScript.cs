@@ -62,6 +62,12 @@ namespace Lobster.PowerShell
         this.ValidityMessage = "Error in ShellScript.Run: " + ex.ToString();
         this.IsValid = false;
       }
+      finally
+      {
+        // A failed run, or one refused as invalid, releases the runspace too; closing twice is
+        // harmless.
+        this.Runspace?.Close();
+      }
 
       return this.IsValid;
     }

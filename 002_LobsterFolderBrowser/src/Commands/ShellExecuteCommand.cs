@@ -25,7 +25,7 @@ namespace Lobster.FolderBrowser.Commands
 		var command = Utils.ExtractParameterSegment(ref parameters);
 		var parm = parameters.Trim();
 
-		new Process()
+		using (var process = new Process()
 		{
 		    StartInfo = new ProcessStartInfo(command)
 		    {
@@ -34,7 +34,8 @@ namespace Lobster.FolderBrowser.Commands
 			Arguments = parm,
 			UseShellExecute = true,
 		    }
-		}.Start();
+		})
+		    process.Start();
 	    }
 	    catch (Exception)
 	    {

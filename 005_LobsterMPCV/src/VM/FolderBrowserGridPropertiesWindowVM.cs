@@ -78,7 +78,7 @@ namespace Lobster.MPCV.VM {
                     FolderBrowserConfigurationVM cur = (FolderBrowserConfigurationVM)pItem;
                     string templateName = cur.TemplateName;
                     string name = cur.DisplayName;
-                    Lobster.MVVM.VM.TreeVM.ITreeLeafVM pLeaf = parent.CreateLeaf(pItem, name);
+                    Lobster.MVVM.VM.TreeVM.ITreeLeafVM pLeaf = node.CreateLeaf(pItem, name);
                     pLeaf.TemplateName = templateName;
                     return pLeaf;
                 });
@@ -93,9 +93,8 @@ namespace Lobster.MPCV.VM {
                 return pLeaf;
             }).TemplateName = "TOOLBAR";
 
-            // The window title follows tab renames; the subscription is never removed, so it lasts
-            // as long as the grid.
-            GridVM.PropertyChanged += (o, e) => {
+            // The window title follows tab renames while the window is open; Closed unsubscribes.
+            gridVMPropertyChanged = (o, e) => {
                 switch(e.PropertyName) {
                     case "DisplayName": // Just piggyback on the display name, no explicit property for that
                         DisplayName = "\"" + gridVM.DisplayName + "\" Tab Properties";
@@ -104,6 +103,7 @@ namespace Lobster.MPCV.VM {
                         break;
                  }
             };
+            GridVM.PropertyChanged += gridVMPropertyChanged;
             // Raised once by hand so the title is set right away, before any rename.
             GridVM.OnPropertyChanged("DisplayName");
 
@@ -116,7 +116,10 @@ namespace Lobster.MPCV.VM {
             }
         }
 
+        private System.ComponentModel.PropertyChangedEventHandler gridVMPropertyChanged;
+
         protected override void Closed() {
+            GridVM.PropertyChanged -= gridVMPropertyChanged;
             foreach (var set in gridVM.FolderSets) {
                 foreach (var browser in set.Items) {
                     browser.Enabled = true;

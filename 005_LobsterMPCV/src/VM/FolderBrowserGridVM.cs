@@ -63,18 +63,19 @@ namespace Lobster.MPCV.VM
             toolbarCommands.CollectionChanged += delegate(object o, NotifyCollectionChangedEventArgs e)
             {
                 UpdateToolbar();
+                // Removed commands no longer refresh the toolbar.
+                if (e.OldItems != null)
+                {
+                    foreach (UICommandVM command in e.OldItems)
+                        command.PropertyChanged -= toolbarCommand_PropertyChanged;
+                }
                 if (e.NewItems != null)
                 {
                     // Refresh the state of the toolbar when any item in the toolbar changes
                     foreach (var item in e.NewItems)
                     {
                         UICommandVM command = (UICommandVM)item;
-                        // These handlers are never removed, so removed commands still trigger
-                        // refreshes while they are alive.
-                        command.PropertyChanged += delegate(object io, PropertyChangedEventArgs ie)
-                        {
-                            UpdateToolbar();
-                        };
+                        command.PropertyChanged += toolbarCommand_PropertyChanged;
                     }
                 }
             };
@@ -82,6 +83,11 @@ namespace Lobster.MPCV.VM
             EndEditing = false;
 
             TokenReplacer = new CommandTokenReplacer(this);
+        }
+
+        void toolbarCommand_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            UpdateToolbar();
         }
 
         #region Initialization

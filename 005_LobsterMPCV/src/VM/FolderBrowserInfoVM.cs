@@ -218,6 +218,13 @@ namespace Lobster.MPCV.VM
 			// Example: master base C:\a, master path C:\a\b\c, own base D:\x gives D:\x\b\c.
 			var relativeSyncPath = syncSource.Substring(masterPath.Length);
 
+			// A sibling such as C:\ab of the base C:\a is outside it too: the rest must begin a new segment.
+			if(relativeSyncPath.Length > 0 && masterPath.Length > 0 && !System.IO.Path.EndsInDirectorySeparator(masterPath)
+				&& !System.IO.Path.EndsInDirectorySeparator(relativeSyncPath.Substring(0, 1)))
+			{
+				return;
+			}
+
 			var sourcePath = Item.BasePath + relativeSyncPath;
 
 			Item.CurrentPath = sourcePath;

@@ -137,7 +137,7 @@ namespace Lobster.MPCV.VM
                     psi.FileName = command;
                     psi.UseShellExecute = true;
                     psi.Arguments = cmdArgs;
-                    System.Diagnostics.Process.Start(psi);
+                    System.Diagnostics.Process.Start(psi)?.Dispose();
                 }
                 catch (Exception)
                 {

@@ -66,13 +66,13 @@ namespace Lobster.Components.Collections.Joiner
         {
             if (e.Action == NotifyCollectionChangedAction.Reset)
             {
-                // By the time of a Reset Collections is already empty, so this loop usually finds
-                // nothing to unsubscribe.
-                foreach (ICollection innerCollection in Collections)
+                // By the time of a Reset Collections is already empty, so the lists to unsubscribe
+                // come from the ones subscribed so far.
+                foreach (INotifyCollectionChanged innerNotify in subscribed)
                 {
-                    INotifyCollectionChanged innerNotify = innerCollection as INotifyCollectionChanged;
                     innerNotify.CollectionChanged -= InputCollectionChanged;
                 }
+                subscribed.Clear();
                 joinedCollection.Clear();
             }
 
@@ -83,7 +83,7 @@ namespace Lobster.Components.Collections.Joiner
                     if (innerCollection == null)
                         continue;
                     INotifyCollectionChanged innerNotify = innerCollection as INotifyCollectionChanged;
-                    if (innerNotify != null)
+                    if (innerNotify != null && subscribed.Remove(innerNotify))
                         innerNotify.CollectionChanged -= InputCollectionChanged;
 
                     // The old list is already gone from Collections, so the offset counts only the
@@ -105,7 +105,10 @@ namespace Lobster.Components.Collections.Joiner
                         continue;
                     INotifyCollectionChanged innerNotify = innerCollection as INotifyCollectionChanged;
                     if (innerNotify != null)
+                    {
                         innerNotify.CollectionChanged += InputCollectionChanged;
+                        subscribed.Add(innerNotify);
+                    }
 
                     // The new list is already in Collections at pos, so the offset sums only the
                     // lists before it.
@@ -134,7 +137,15 @@ namespace Lobster.Components.Collections.Joiner
 
             // 2. Do a join for the index.
             if (e.Action == NotifyCollectionChangedAction.Reset)
-                throw new Exception();
+            {
+                // The list is already emptied or rebuilt: its old block is what the joined list
+                // holds beyond the other lists' counts, and its current items make the new block.
+                ICollection changed = (ICollection)sender;
+                for (int stale = joinedCollection.Count - GetFirstJoinedCollectionPos(Collections.Count) + changed.Count; stale > 0; stale--)
+                    joinedCollection.RemoveAt(pos);
+                foreach (var joinedItem in changed)
+                    joinedCollection.Insert(pos++, CreateItemBox(joinedItem));
+            }
 
             // A Move or Replace carries old and new items, handled as remove then insert.
             if (e.OldItems != null)
@@ -150,9 +161,9 @@ namespace Lobster.Components.Collections.Joiner
             {
                 foreach (var joinedItem in e.NewItems)
                 {
-                    // All new items go to the same index, so a multi-item add lands in reverse
+                    // Each new item goes after the one before it, so a multi-item add keeps its
                     // order.
-                    joinedCollection.Insert(newStartingIndex, 
+                    joinedCollection.Insert(newStartingIndex++, 
                         CreateItemBox(joinedItem));
                 }
             }
@@ -200,5 +211,11 @@ namespace Lobster.Components.Collections.Joiner
         /// 
         /// </summary>
         public ObservableCollection<ICollection> Collections { get; private set; }
+
+        /// <summary>
+        /// The lists this joiner listens to, kept apart from Collections, which a Reset has
+        /// already emptied.
+        /// </summary>
+        List<INotifyCollectionChanged> subscribed = new List<INotifyCollectionChanged>();
     }
 }

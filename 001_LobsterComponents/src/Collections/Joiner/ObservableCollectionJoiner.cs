@@ -29,6 +29,9 @@ namespace Lobster.Components.Collections.Joiner
         void collections_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
             int pos;
+            // A Reset (Clear) carries no old items, so the base list is emptied outright.
+            if (e.Action == NotifyCollectionChangedAction.Reset)
+                base.Collections.Clear();
             if (e.OldItems != null)
             {
                 pos = e.OldStartingIndex;

@@ -209,21 +209,15 @@ namespace Lobster.MPCV.VM
 			var syncSource = SyncMaster.Item.CurrentPath;
 			var masterPath = SyncMaster.Item.BasePath;
 
-			// Paths outside the master's base are ignored rather than mapped.
-			if(!syncSource.StartsWith(masterPath, System.StringComparison.InvariantCultureIgnoreCase))
+			// Paths outside the master's base, a sibling such as C:\ab of the base C:\a included, are
+			// ignored rather than mapped.
+			if(!SyncMaster.Item.PathModel.ExtendsBasePath(syncSource))
 			{
 				return; // Choke when synced model reaches the bottom (there will be a root mismatch)
 			}
 
 			// Example: master base C:\a, master path C:\a\b\c, own base D:\x gives D:\x\b\c.
 			var relativeSyncPath = syncSource.Substring(masterPath.Length);
-
-			// A sibling such as C:\ab of the base C:\a is outside it too: the rest must begin a new segment.
-			if(relativeSyncPath.Length > 0 && masterPath.Length > 0 && !System.IO.Path.EndsInDirectorySeparator(masterPath)
-				&& !System.IO.Path.EndsInDirectorySeparator(relativeSyncPath.Substring(0, 1)))
-			{
-				return;
-			}
 
 			var sourcePath = Item.BasePath + relativeSyncPath;
 

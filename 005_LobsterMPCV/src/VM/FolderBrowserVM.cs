@@ -217,7 +217,7 @@ namespace Lobster.MPCV.VM
             PathModel.Enabled = true;
         }
 
-        protected PathModelBridge PathModel
+        protected internal PathModelBridge PathModel
         {
             get { return pathModel; }
         }

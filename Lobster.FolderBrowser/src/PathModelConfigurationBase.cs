@@ -1,7 +1,23 @@
 using System;
+using System.ComponentModel;
+
+using Lobster.Components;
 
 namespace Lobster.FolderBrowser
 {
+    using System.Xml.Serialization;
+
+    [XmlInclude(typeof(FolderModelConfiguration))]
+    [XmlInclude(typeof(DriveListModelConfiguration))]
+    public partial class PathModelConfigurationBase :
+	ChangeNotifyingObject, IPathModelConfiguration, INotifyPropertyChanged
+    {
+	public PathModelConfigurationBase()
+	    : base()
+	{
+	}
+    }
+
     public partial class PathModelConfigurationBase
     {
 	/// <summary>

@@ -21,7 +21,7 @@ namespace Lobster.Components
         /// <summary>
         /// Backing delegate for PropertyChanged, changed only through the lock-free loops below.
         /// </summary>
-        private PropertyChangedEventHandler m;
+        private PropertyChangedEventHandler propertyChanged;
         #region INotifyPropertyChanged Members
         /// <summary>
         /// 
@@ -30,7 +30,7 @@ namespace Lobster.Components
         {
             add
             {
-                PropertyChangedEventHandler original, wanted, obtained = this.m;
+                PropertyChangedEventHandler original, wanted, obtained = this.propertyChanged;
 
                 // Retries until no other thread changed the delegate between the read and the
                 // swap, each time from the delegate that thread left, so concurrent subscribes are
@@ -40,12 +40,12 @@ namespace Lobster.Components
                     original = obtained;
                     wanted = (PropertyChangedEventHandler)
                     Delegate.Combine(original, value);
-                    obtained = Interlocked.CompareExchange(ref this.m, wanted, original);
+                    obtained = Interlocked.CompareExchange(ref this.propertyChanged, wanted, original);
                 } while (obtained != original);
             }
             remove
             {
-                PropertyChangedEventHandler original, wanted, obtained = this.m;
+                PropertyChangedEventHandler original, wanted, obtained = this.propertyChanged;
 
                 // Same compare-and-swap retry as add, for unsubscribing.
                 do
@@ -53,7 +53,7 @@ namespace Lobster.Components
                     original = obtained;
                     wanted = (PropertyChangedEventHandler)
                     Delegate.Remove(original, value);
-                    obtained = Interlocked.CompareExchange(ref this.m, wanted, original);
+                    obtained = Interlocked.CompareExchange(ref this.propertyChanged, wanted, original);
                 } while (obtained != original);
             }
         }
@@ -65,7 +65,7 @@ namespace Lobster.Components
         {
             // Reads the delegate once so a concurrent unsubscribe cannot null it between the check
             // and the call.
-            PropertyChangedEventHandler handler = m;
+            PropertyChangedEventHandler handler = propertyChanged;
             if (handler != null && 0 < handler.GetInvocationList().Length)
             {
                 // Raised inline when no context is set or the caller is already on it; otherwise

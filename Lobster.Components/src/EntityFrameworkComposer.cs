@@ -59,10 +59,10 @@ namespace Lobster.Components
                 catalog = new AggregateCatalog();
 
                 // LoadFile needs an absolute path, hence the combine above.
-                Assembly ass = Assembly.LoadFile(path);
+                Assembly assembly = Assembly.LoadFile(path);
 
                 /// Add the Powershell dlls too.
-                catalog.Catalogs.Add(new AssemblyCatalog(ass));
+                catalog.Catalogs.Add(new AssemblyCatalog(assembly));
 
                 CreateContainer();
                 IsValid = true;

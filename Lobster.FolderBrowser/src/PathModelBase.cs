@@ -8,7 +8,7 @@ namespace Lobster.FolderBrowser
     /// Live instance count for tracing; increment and decrement are not atomic, so the number can
     /// drift under concurrent construction or finalisation.
     /// </summary>
-    internal static class FolderModelCounter
+    internal static class PathModelCounter
     {
 	public static volatile int Count;
     }
@@ -25,16 +25,16 @@ namespace Lobster.FolderBrowser
 	public PathModelBase() 
 	    : base()
 	{
-	    FolderModelCounter.Count++;
+	    PathModelCounter.Count++;
 	    System.Diagnostics.Trace.WriteLine("Path Model Instances: " + 
-		FolderModelCounter.Count);
+		PathModelCounter.Count);
 	}
 
 	~PathModelBase()
 	{
-	    FolderModelCounter.Count--;
+	    PathModelCounter.Count--;
 	    System.Diagnostics.Trace.WriteLine("Path Model Instances: " + 
-		FolderModelCounter.Count);
+		PathModelCounter.Count);
 	}
     }
 

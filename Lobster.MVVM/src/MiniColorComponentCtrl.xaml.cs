@@ -48,10 +48,10 @@ namespace Lobster.MVVM
             private set
                 {
                 // The value is clamped to [0,1], so a drag above or below the box gives 1 or 0.
-                double value2 = Math.Max(Math.Min(value, 1.0), 0.0);
-                if (doubleValue != value2)
+                double clamped = Math.Max(Math.Min(value, 1.0), 0.0);
+                if (doubleValue != clamped)
                     {
-                    doubleValue = value2;
+                    doubleValue = clamped;
                     // ByteValue is derived from the same field, so both property notifications are
                     // raised together.
                     OnPropertyChanged("ByteValue");

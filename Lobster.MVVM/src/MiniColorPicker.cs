@@ -112,8 +112,8 @@ namespace Lobster.MVVM
                 do 
                 {
                     comparand = eventHandler;
-                    PropertyChangedEventHandler value2 = (PropertyChangedEventHandler)System.Delegate.Combine(comparand, value);
-                    eventHandler = System.Threading.Interlocked.CompareExchange<PropertyChangedEventHandler>(ref _eventHandler, value2, comparand);
+                    PropertyChangedEventHandler wanted = (PropertyChangedEventHandler)System.Delegate.Combine(comparand, value);
+                    eventHandler = System.Threading.Interlocked.CompareExchange<PropertyChangedEventHandler>(ref _eventHandler, wanted, comparand);
                 } while (eventHandler != comparand);
             }
             remove 
@@ -123,8 +123,8 @@ namespace Lobster.MVVM
                 do 
                 {
                     comparand = eventHandler;
-                    PropertyChangedEventHandler value2 = (PropertyChangedEventHandler)System.Delegate.Remove(comparand, value);
-                    eventHandler = System.Threading.Interlocked.CompareExchange<PropertyChangedEventHandler>(ref _eventHandler, value2, comparand);
+                    PropertyChangedEventHandler wanted = (PropertyChangedEventHandler)System.Delegate.Remove(comparand, value);
+                    eventHandler = System.Threading.Interlocked.CompareExchange<PropertyChangedEventHandler>(ref _eventHandler, wanted, comparand);
                 } while (eventHandler != comparand);
             }
         }

@@ -54,10 +54,10 @@ namespace Lobster.MPCV.VM
 
             toolbarViewSource.Filter += delegate(object sender, FilterEventArgs e)
             {
-                UICommandVM UICommandVM = (UICommandVM)e.Item;
+                UICommandVM command = (UICommandVM)e.Item;
                 // Commands with an empty Command string stay in ToolbarCommands but are hidden
                 // from EnabledToolbarCommands.
-                e.Accepted = UICommandVM.Command.Length > 0;
+                e.Accepted = command.Command.Length > 0;
             };
 
             toolbarCommands.CollectionChanged += delegate(object o, NotifyCollectionChangedEventArgs e)

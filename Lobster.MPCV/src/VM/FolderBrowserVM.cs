@@ -595,19 +595,19 @@ namespace Lobster.MPCV.VM
                 {
                     // Shared command templates are cloned so each pane's token replacer and state
                     // do not leak into other panes.
-                    var UICommandVM = (UICommandVM)item.Clone();
+                    var commandVM = (UICommandVM)item.Clone();
 
                     // UpdateContextMenu has to run a complete replacement cycle because it has
                     // to predict which menu items should exist, based on variable replacement
 
-                    UICommandVM.TokenReplacer = tokenReplacer;
-                    string command = UICommandVM.Command;
+                    commandVM.TokenReplacer = tokenReplacer;
+                    string command = commandVM.Command;
                     // A command is shown only if all of its tokens could be replaced for this
                     // selection.
-                    if (tokenReplacer.ReplaceVars(ref command, UICommandVM))
+                    if (tokenReplacer.ReplaceVars(ref command, commandVM))
                     {
-                        contextMenu.Add(UICommandVM);
-                        levelCount[UICommandVM.Level] = true;
+                        contextMenu.Add(commandVM);
+                        levelCount[commandVM.Level] = true;
                     }
                 }
             }

@@ -73,8 +73,7 @@ namespace Lobster.MVVM
           if (hi == null)
             continue;
 
-          ColumnHeaderVM item = hi;
-          item.PropertyChanged -= hi_PropertyChanged;
+          hi.PropertyChanged -= hi_PropertyChanged;
         }
       }
 
@@ -91,8 +90,7 @@ namespace Lobster.MVVM
           if (hi == null)
             continue;
 
-          ColumnHeaderVM item = hi;
-          item.PropertyChanged += hi_PropertyChanged;
+          hi.PropertyChanged += hi_PropertyChanged;
         }
       }
     }
@@ -178,11 +176,10 @@ namespace Lobster.MVVM
         return;
 
       // add each enabled column to column list
-      foreach (ColumnHeaderVM hi in inCols)
+      foreach (ColumnHeaderVM colHeaderVM in inCols)
       {
         // A null entry is not skipped here and would throw; null checks exist only when
         // subscribing.
-        ColumnHeaderVM colHeaderVM = hi;
         if (!colHeaderVM.Enabled)
           continue;
 

@@ -51,9 +51,8 @@ namespace Lobster.MVVM
                 var oldItems = (ObservableCollection<ColumnHeaderVM>)e.OldValue;
                 oldItems.CollectionChanged -= new NotifyCollectionChangedEventHandler(HeaderItems_CollectionChanged);
 
-                foreach (var item in oldItems)
+                foreach (var hi in oldItems)
                 {
-                    ColumnHeaderVM hi = item as ColumnHeaderVM;
                     if (hi != null)
                         hi.PropertyChanged -= new PropertyChangedEventHandler(hi_PropertyChanged);
                 }
@@ -66,9 +65,8 @@ namespace Lobster.MVVM
             {
                 newItems.CollectionChanged += new NotifyCollectionChangedEventHandler(HeaderItems_CollectionChanged);
 
-                foreach (var item in newItems)
+                foreach (var hi in newItems)
                 {
-                    ColumnHeaderVM hi = item as ColumnHeaderVM;
                     if (hi != null)
                         hi.PropertyChanged += new PropertyChangedEventHandler(hi_PropertyChanged);
                 }
@@ -127,10 +125,8 @@ namespace Lobster.MVVM
                 return;
             }
 
-            foreach (var ci in inCols)
+            foreach (var hi in inCols)
             {
-                ColumnHeaderVM hi = ci;
-
                 // Disabled headers and headers without a SourceProperty produce no column. When
                 // IconProperty is set, an icon-and-text template column replaces the plain text
                 // column.
@@ -213,10 +209,9 @@ namespace Lobster.MVVM
             // OneWay means cell edits never write back to the item's property.
             binding.Mode = BindingMode.OneWay;
 
-            var type = itemType;
             // Only MemSize values go through MemorySizeConverter; every other type binds the raw
             // value.
-            if (type == ColumnHeaderVM.Type.MemSize)
+            if (itemType == ColumnHeaderVM.Type.MemSize)
             {
                 binding.Converter = new MemorySizeConverter();
             }

@@ -70,7 +70,7 @@ namespace Lobster.MVVM
             set
                 {
                 // 128 gives about 0.502, which converts back to 128 through ByteValue.
-                DoubleValue = ((double) value) / 255.0;
+                DoubleValue = value / 255.0;
                 }
             }
 

@@ -154,19 +154,18 @@ namespace Lobster.MVVM
             set 
             {
                 // parse HTML color value
-                string s = value;
                 // An invalid code only sets the flag and leaves Color unchanged, so the last valid
                 // colour stays on screen.
-                HtmlColorCodeIsValid = IsHtmlColorCode(s);
+                HtmlColorCodeIsValid = IsHtmlColorCode(value);
 
                 if(HtmlColorCodeIsValid == false)
                     return;
 
                 // Offsets 1, 3 and 5 skip the leading '#'; "#FF8000" yields 255, 128, 0.
                 // Characters after the first seven are ignored.
-                int R = Convert.ToInt32(s.Substring(1,2), 16);
-                int G = Convert.ToInt32(s.Substring(3,2), 16);
-                int B = Convert.ToInt32(s.Substring(5,2), 16);
+                int R = Convert.ToInt32(value.Substring(1,2), 16);
+                int G = Convert.ToInt32(value.Substring(3,2), 16);
+                int B = Convert.ToInt32(value.Substring(5,2), 16);
 
                 Color = new Color(){A = 255, R = (byte)R, G = (byte)G, B = (byte)B};
             }

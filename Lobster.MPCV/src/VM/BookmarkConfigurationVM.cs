@@ -36,7 +36,6 @@ namespace Lobster.MPCV.VM
 					ITreeDynamicNode dycat = o.CreateDynamicNode(i, "Name", ((BookmarkCategory)i).Templates,
 						(io, ii) =>
 						{
-							BookmarkTemplate t = (BookmarkTemplate)ii;
 							ITreeLeafVM leaf = o.CreateLeaf(ii, "Bookmark Filter");
 							leaf.TemplateName = "BOOKMARK_TEMPLATE";
 							return leaf;

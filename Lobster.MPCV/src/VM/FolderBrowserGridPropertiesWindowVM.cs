@@ -73,13 +73,11 @@ namespace Lobster.MPCV.VM {
             TreeManager.AddDynamicNode(this, "Browsers", GridVM.FolderBrowserInfo,
                 (parent, item) => {
                 Lobster.MVVM.VM.TreeVM.ITreeDynamicNode pParent =
-                    parent.CreateDynamicNode(item, "DisplayName", (System.Collections.ICollection)((Lobster.Components.Collections.Joiner.ItemBox<FolderBrowserVM>)item).Item.Configurations,
+                    parent.CreateDynamicNode(item, "DisplayName", ((Lobster.Components.Collections.Joiner.ItemBox<FolderBrowserVM>)item).Item.Configurations,
                     (node, pItem) => {
                     FolderBrowserConfigurationVM cur = (FolderBrowserConfigurationVM)pItem;
-                    string templateName = cur.TemplateName;
-                    string name = cur.DisplayName;
-                    Lobster.MVVM.VM.TreeVM.ITreeLeafVM pLeaf = node.CreateLeaf(pItem, name);
-                    pLeaf.TemplateName = templateName;
+                    Lobster.MVVM.VM.TreeVM.ITreeLeafVM pLeaf = node.CreateLeaf(pItem, cur.DisplayName);
+                    pLeaf.TemplateName = cur.TemplateName;
                     return pLeaf;
                 });
                 pParent.TemplateName = "BROWSER";

@@ -16,14 +16,13 @@ namespace Lobster.Components.Collections.Joiner
         public ReadOnlyObservableCollection<TJoinedItem> JoinedCollection { get { return _joinedCollection; } }
 
 
-        ObservableCollection<TJoinedItem> joinedCollection = new ObservableCollection<TJoinedItem>();
+        ObservableCollection<TJoinedItem> joinedCollection;
         /// <summary>
         /// 
         /// </summary>
         public CollectionJoiner()
         {
             joinedCollection = new ObservableCollection<TJoinedItem>();
-            // Replaces the list made by the field initializer, so the view wraps this instance.
             _joinedCollection = new ReadOnlyObservableCollection<TJoinedItem>(joinedCollection);
 
             Collections = new ObservableCollection<ICollection>();

@@ -25,7 +25,6 @@ namespace Lobster.MVVM.VM.TreeVM
                     // node passed as its parent.
                     return createItemBox.Invoke(this, o);
                     };
-                SubItems = collectionJoiner.JoinedCollection;
                 // The joined collection follows the given collection, so later changes to the
                 // source show up in the tree.
                 collectionJoiner.Collections.Add(subItems);

@@ -3,9 +3,9 @@ using System.Windows;
 namespace Lobster.MVVM
     {
     //
-    // W nadziei, ¿e tymczasowo rozwi¹¿e probemy z dziedzicz¹c¹ siê wartoœci¹ DataContext
-    // z Menu zawieraj¹cego TextBoks do zmiany nazwy item'u, co powoduje, ¿e po ka¿dej zmianie wartoœci
-    // w poszukiwaniu odpowiedniego menu tworzone jest menu w menu, które jest ¿YWE i naliczane jest ZA KA¯DYM RAZEM na nowo
+    // W nadziei, że tymczasowo rozwiąże probemy z dziedziczącą się wartością DataContext
+    // z Menu zawierającego TextBoks do zmiany nazwy item'u, co powoduje, że po każdej zmianie wartości
+    // w poszukiwaniu odpowiedniego menu tworzone jest menu w menu, które jest żYWE i naliczane jest ZA KAŻDYM RAZEM na nowo
     //
     public class DummyBehavior
         {

@@ -5,7 +5,7 @@ using System.Windows.Interactivity;
 namespace Lobster.MVVM
     {
     //
-    // Przewija ListView tak, by zaznaczony element by³ widoczny.
+    // Przewija ListView tak, by zaznaczony element był widoczny.
     //
     public class ListViewEnsureVisibleBehavior : Behavior<DependencyObject>
         {

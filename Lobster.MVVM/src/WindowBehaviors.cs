@@ -6,7 +6,7 @@ using System.Windows.Input;
 namespace Lobster.MVVM
     {
     //
-    // Zachowanie okna po jego zamkniêciu
+    // Zachowanie okna po jego zamknięciu
     //
     public class WindowBehaviors
         {

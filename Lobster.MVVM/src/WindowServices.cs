@@ -8,7 +8,7 @@ using Lobster.Components;
 namespace Lobster.MVVM
     {
     //
-    // Dostarcza obs³ugê dla okien.
+    // Dostarcza obsługę dla okien.
     //
     public class WindowServices : IWindowServices
         {
@@ -26,7 +26,7 @@ namespace Lobster.MVVM
 
         //
         // Rejestruje okno w systemie.
-        // Okno mo¿e zostaæ potem stworzone.
+        // Okno może zostać potem stworzone.
         //
         public void Add(string name, Type t)
             {
@@ -116,7 +116,7 @@ namespace Lobster.MVVM
             }
 
         //
-        // Zwraca OkienkoHnd powi¹zane z podanym VM
+        // Zwraca OkienkoHnd powiązane z podanym VM
         //
         public IWindowHandle GetWindowHandle(WindowVM viewModel)
             {

@@ -4,7 +4,7 @@ using System.Windows.Data;
 namespace Lobster.MVVM.Converters
     {
     //
-    // Odwraca wartoœc double
+    // Odwraca wartośc double
     //
     class Inverter : IValueConverter
         {

@@ -6,7 +6,7 @@ using Lobster.Components.Collections.Joiner;
 namespace Lobster.MVVM.VM.TreeVM
     {
     //
-    // Wêze³ drzewa o dynamicznej zawartoœci.
+    // Węzeł drzewa o dynamicznej zawartości.
     //
     class TreeDynamicNodeVM : TreeNodeVM, ITreeDynamicNode
         {

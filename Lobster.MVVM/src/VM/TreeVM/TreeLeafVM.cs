@@ -1,7 +1,7 @@
 namespace Lobster.MVVM.VM.TreeVM
     {
     //
-    // Liœæ w drzewie modu³ów. Nie mo¿e posiadaæ dzieci.
+    // Liść w drzewie modułów. Nie może posiadać dzieci.
     //
     class TreeLeafVM : TreeNodeVM, ITreeLeafVM
         {

@@ -9,7 +9,7 @@ using Lobster.Components;
 namespace Lobster.MVVM.VM.TreeVM
     {
     //
-    // Klasa bazowa wêz³ów w drzewie modu³ów
+    // Klasa bazowa węzłów w drzewie modułów
     //
     class TreeNodeVM : Lobster.Components.ChangeNotifyingObject, ITreeNodeVM
         {
@@ -137,7 +137,7 @@ namespace Lobster.MVVM.VM.TreeVM
             }
 
         //
-        // Podrzêdne elementy drzewa
+        // Podrzędne elementy drzewa
         //
         public System.Collections.ObjectModel.ReadOnlyObservableCollection<ITreeNodeVM> SubItems { get; protected set; }
         }

@@ -4,7 +4,7 @@ using System.Collections.ObjectModel;
 namespace Lobster.MVVM.VM.TreeVM
     {
     //
-    // Wêze³ s³u¿¹cy do reprezentacji podkatalogu w katalogu modu³ów
+    // Węzeł służący do reprezentacji podkatalogu w katalogu modułów
     //
     class TreeStaticNodeVM : TreeNodeVM, ITreeStaticNode, ITreeNodeFactory
         {
@@ -23,7 +23,7 @@ namespace Lobster.MVVM.VM.TreeVM
             }
 
         //
-        // Fabryki obiektów podrzêdnych drzewie
+        // Fabryki obiektów podrzędnych drzewie
         //
         public ITreeLeafVM AddLeaf(object item, string displayNameProperty)
             {

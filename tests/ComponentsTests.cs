@@ -148,7 +148,7 @@ namespace Lobster.Tests
         [Fact]
         public void ComposerIsNotValidForAMissingLibrary()
         {
-            var composer = new EntityFrameworkComposer<ICloneable>("No.Such.Library.dll");
+            var composer = new MefComposer<ICloneable>("No.Such.Library.dll");
 
             Assert.False(composer.IsValid);
             Assert.Null(composer.Prototypes);

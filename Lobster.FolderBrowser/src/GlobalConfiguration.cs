@@ -15,12 +15,12 @@ namespace Lobster.FolderBrowser
     {
         public GlobalConfiguration()
         {
-            var pathItemComposer = new EntityFrameworkComposer<IPathItemModel>(this.GetType().Assembly);
+            var pathItemComposer = new MefComposer<IPathItemModel>(this.GetType().Assembly);
 
             PathItems     = pathItemComposer.Prototypes;
             PathItemTypes = pathItemComposer.Types;
 
-            var commandComposer = new EntityFrameworkComposer<IFolderBrowserCommand>(this.GetType().Assembly);
+            var commandComposer = new MefComposer<IFolderBrowserCommand>(this.GetType().Assembly);
 
             Commands      = commandComposer.Prototypes;
             CommandTypes  = commandComposer.Types;

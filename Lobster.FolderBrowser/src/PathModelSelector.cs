@@ -13,12 +13,12 @@ namespace Lobster.FolderBrowser
     {
         public PathModelSelector()
         {
-            efc = new EntityFrameworkComposer<IPathModelCreator>(GetType().Assembly);
+            composer = new MefComposer<IPathModelCreator>(GetType().Assembly);
         }
 
         public IPathModelCreator SelectCreatorForNav(string offsetPath, string path, ICollection<IPathModelConfiguration> confs)
         {
-            foreach (IPathModelCreator creator in efc.Prototypes)
+            foreach (IPathModelCreator creator in composer.Prototypes)
             {
                 // A fresh clone is taken each time, so setting its Configuration never touches the
                 // shared prototype.
@@ -36,7 +36,7 @@ namespace Lobster.FolderBrowser
 
         public IPathModelCreator SelectCreatorForNavUp(string offsetPath, ICollection<IPathModelConfiguration> confs)
         {
-            foreach (IPathModelCreator creator in efc.Prototypes)
+            foreach (IPathModelCreator creator in composer.Prototypes)
             {
                 IPathModelCreator cloned = (IPathModelCreator)creator.Clone();
 
@@ -68,6 +68,6 @@ namespace Lobster.FolderBrowser
             return null;
         }
 
-        EntityFrameworkComposer<IPathModelCreator> efc;
+        MefComposer<IPathModelCreator> composer;
     }
 }

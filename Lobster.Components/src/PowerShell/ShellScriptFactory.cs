@@ -7,20 +7,20 @@ namespace Lobster.Components.PowerShell
 {
     public class ShellScriptFactory
     {
-        EntityFrameworkComposer<IShellScript> efc;
+        MefComposer<IShellScript> composer;
         public ShellScriptFactory()
         {
             // A relative name is resolved against this assembly's folder; if loading fails,
             // Prototypes stays null.
-            efc = 
-                new EntityFrameworkComposer<IShellScript>("Lobster.Powershell.dll");
+            composer = 
+                new MefComposer<IShellScript>("Lobster.Powershell.dll");
         }
         public IShellScript Create(ShellScriptType type)
         {
             // Null when the plug-in library could not be loaded or composed.
-            if (efc.Prototypes == null)
+            if (composer.Prototypes == null)
                 return new NullShellScript();
-            foreach (IShellScript ss in efc.Prototypes)
+            foreach (IShellScript ss in composer.Prototypes)
                 if (ss.Type == type)
                     return (IShellScript)ss.Clone();
 

@@ -9,18 +9,18 @@ using System.Reflection;
 namespace Lobster.Components
 {
     /// <summary>
-    /// Used to create Entity Framework classes.  Pipeline must be set up:
+    /// Used to create MEF plug-in classes.  Pipeline must be set up:
     /// 
     /// * Create a class export (class is described by AddInPipelineLibrary 
     /// 
-    /// * EntityFrameworkComposer<IYourPipeline> ef = 
-    ///         new EntityFrameworkComposer<IYourPipeline>("Your.Pipeline.Library.dll");
+    /// * MefComposer<IYourPipeline> ef = 
+    ///         new MefComposer<IYourPipeline>("Your.Pipeline.Library.dll");
     ///         
     /// If ef.IsValid, get the class names and the class types in ef.Types, 
     /// and get the class prototypes in ef.Prototypes().
     /// </summary>
     /// <typeparam name="T"></typeparam>
-    public class EntityFrameworkComposer<T>
+    public class MefComposer<T>
     {
         /// <summary>
         /// Holds the single assembly catalog; the container is built over it.
@@ -40,10 +40,10 @@ namespace Lobster.Components
         public bool IsValid { get; private set; }
 
         /// <summary>
-        /// Initialize the EFC with the provided path to the Entity Framework library.
+        /// Initialize the composer with the provided path to the plug-in library.
         /// </summary>
         /// <param name="path">path to library</param>
-        public EntityFrameworkComposer(string path)
+        public MefComposer(string path)
         {
             // Stays false if anything below throws, and Prototypes and Types then stay null.
             IsValid = false;
@@ -76,7 +76,7 @@ namespace Lobster.Components
         /// <summary>
         /// Same setup from an assembly already loaded by the caller.
         /// </summary>
-        public EntityFrameworkComposer(Assembly source)
+        public MefComposer(Assembly source)
         {
             IsValid = false;
             try
